@@ -86,7 +86,7 @@ namespace UPDATEFW
                 {
                     string file_name = "15K1_VarData";
                     field_Name = "field_9";
-                    if (Cfunction.GetCpuType() == Cfunction.CPU_CodeName.RaptorLake)
+                    if (Cfunction.GetCpuTypeByIdentifier() == Cfunction.CPU_CodeName.RaptorLake)
                     {
                         // This registry value is the done-marker. Once it has been written, the
                         // patch branch is skipped on every later run.

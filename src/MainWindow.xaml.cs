@@ -9,7 +9,6 @@ using System.Net;
 using Ionic.Zip;
 using System.Threading;
 using OneDC_Updater.CS;
-using LGC_UpdateNotifyW_I;
 
 
 

@@ -61,6 +61,7 @@ namespace UPDATEFW
                 }
                 };
                 process.Start();
+                process.BeginErrorReadLine();
 
                 output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
@@ -89,6 +90,8 @@ namespace UPDATEFW
             int r = -1;
 
             process.Start();
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
             process.StandardInput.WriteLine(commandText);
             process.StandardInput.WriteLine("exit");
             process.WaitForExit();
@@ -119,15 +122,18 @@ namespace UPDATEFW
                 }
                 else
                 {
-                    ManagementObjectSearcher SystemInfo = new ManagementObjectSearcher(@"root\CIMV2", "SELECT * FROM Win32_BIOS");
-                    foreach (ManagementObject queryObj in SystemInfo.Get())
+                    using (ManagementObjectSearcher SystemInfo = new ManagementObjectSearcher(@"root\CIMV2", "SELECT * FROM Win32_BIOS"))
+                    using (ManagementObjectCollection queryObjs = SystemInfo.Get())
                     {
-                        foreach (var mItem in models)
+                        foreach (ManagementObject queryObj in queryObjs)
                         {
-                            if (Convert.ToString(queryObj["SMBIOSBIOSVersion"]).Contains(mItem.Trim()))
-                                return true;
+                            foreach (var mItem in models)
+                            {
+                                if (Convert.ToString(queryObj["SMBIOSBIOSVersion"]).Contains(mItem.Trim()))
+                                    return true;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
@@ -154,15 +160,18 @@ namespace UPDATEFW
                 }
                 else
                 {
-                    ManagementObjectSearcher SystemInfo = new ManagementObjectSearcher(@"root\CIMV2", "SELECT * FROM Win32_ComputerSystemProduct");
-                    foreach (ManagementObject queryObj in SystemInfo.Get())
+                    using (ManagementObjectSearcher SystemInfo = new ManagementObjectSearcher(@"root\CIMV2", "SELECT * FROM Win32_ComputerSystemProduct"))
+                    using (ManagementObjectCollection queryObjs = SystemInfo.Get())
                     {
-                        foreach (var mItem in models)
+                        foreach (ManagementObject queryObj in queryObjs)
                         {
-                            if (Convert.ToString(queryObj["Name"]).Contains(mItem.Trim()))
-                                return true;
+                            foreach (var mItem in models)
+                            {
+                                if (Convert.ToString(queryObj["Name"]).Contains(mItem.Trim()))
+                                    return true;
+                            }
+                            break;
                         }
-                        break;
                     }
                 }
             }
@@ -413,12 +422,15 @@ namespace UPDATEFW
 
                 foreach (string str_FileName in filenames)
                 {
-                    Stream stream = asm.GetManifestResourceStream("UPDATEFW." + "ExternalLibraries." + str_FileName);
-                    byte[] bytes = new byte[(int)stream.Length];
-                    stream.Read(bytes, 0, (int)stream.Length);
-                    FileStream fileStream = new FileStream(str_Export_folderpath + "\\" + str_FileName, FileMode.Create);
-                    fileStream.Write(bytes, 0, (int)stream.Length);
-                    fileStream.Close();
+                    using (Stream stream = asm.GetManifestResourceStream("UPDATEFW." + "ExternalLibraries." + str_FileName))
+                    {
+                        byte[] bytes = new byte[(int)stream.Length];
+                        stream.Read(bytes, 0, (int)stream.Length);
+                        using (FileStream fileStream = new FileStream(str_Export_folderpath + "\\" + str_FileName, FileMode.Create))
+                        {
+                            fileStream.Write(bytes, 0, (int)stream.Length);
+                        }
+                    }
                 }
             }
             catch
@@ -442,12 +454,15 @@ namespace UPDATEFW
 
                 foreach (string str_FileName in filenames)
                 {
-                    Stream stream = asm.GetManifestResourceStream("UPDATEFW." + "ExternalLibraries." + str_FileName);
-                    byte[] bytes = new byte[(int)stream.Length];
-                    stream.Read(bytes, 0, (int)stream.Length);
-                    FileStream fileStream = new FileStream(str_Export_folderpath + "\\" + str_FileName, FileMode.Create);
-                    fileStream.Write(bytes, 0, (int)stream.Length);
-                    fileStream.Close();
+                    using (Stream stream = asm.GetManifestResourceStream("UPDATEFW." + "ExternalLibraries." + str_FileName))
+                    {
+                        byte[] bytes = new byte[(int)stream.Length];
+                        stream.Read(bytes, 0, (int)stream.Length);
+                        using (FileStream fileStream = new FileStream(str_Export_folderpath + "\\" + str_FileName, FileMode.Create))
+                        {
+                            fileStream.Write(bytes, 0, (int)stream.Length);
+                        }
+                    }
                 }
             }
             catch
@@ -471,12 +486,15 @@ namespace UPDATEFW
 
                 foreach (string str_FileName in filenames)
                 {
-                    Stream stream = asm.GetManifestResourceStream("UPDATEFW." + "ExternalLibraries." + str_FileName);
-                    byte[] bytes = new byte[(int)stream.Length];
-                    stream.Read(bytes, 0, (int)stream.Length);
-                    FileStream fileStream = new FileStream(str_Export_folderpath + "\\" + str_FileName, FileMode.Create);
-                    fileStream.Write(bytes, 0, (int)stream.Length);
-                    fileStream.Close();
+                    using (Stream stream = asm.GetManifestResourceStream("UPDATEFW." + "ExternalLibraries." + str_FileName))
+                    {
+                        byte[] bytes = new byte[(int)stream.Length];
+                        stream.Read(bytes, 0, (int)stream.Length);
+                        using (FileStream fileStream = new FileStream(str_Export_folderpath + "\\" + str_FileName, FileMode.Create))
+                        {
+                            fileStream.Write(bytes, 0, (int)stream.Length);
+                        }
+                    }
                 }
             }
             catch

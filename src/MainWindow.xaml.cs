@@ -219,6 +219,7 @@ namespace UPDATEFW
                     myProcess.StartInfo = startProcessInfo;
                     myProcess.Start();
                     myProcess.WaitForExit();
+                    myProcess.Dispose();
 
                     e.Result = "0x000001";
                 }
@@ -262,7 +263,8 @@ namespace UPDATEFW
         /// </summary>
         private void GetCurrentUILanguage()
         {
-            string[] str = System.Globalization.CultureInfo.CurrentUICulture.Name.Split('-');
+            // A neutral culture ("zh") has no second part; the added '-' makes it empty.
+            string[] str = (System.Globalization.CultureInfo.CurrentUICulture.Name + "-").Split('-');
             if (str[0] != "zh")
             {
                 if (App.AppName == "15CK")

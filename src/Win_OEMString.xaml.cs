@@ -118,8 +118,9 @@ namespace UPDATEFW
                     break;
                 case "zh":
                     // These region and script tags get Traditional Chinese text. Every other zh
-                    // culture gets Simplified Chinese.
-                    string S1 = lang.Split('-')[1];
+                    // culture gets Simplified Chinese, the neutral "zh" too: the added '-' gives
+                    // it an empty second part.
+                    string S1 = (lang + "-").Split('-')[1];
                     if (S1 == "TW" || S1 == "Hant" || S1 == "HK" || S1 == "MO" || S1 == "CHT")
                     {
                         tb_tip.Text = "通知" + System.Environment.NewLine +

@@ -157,6 +157,7 @@ namespace UPDATEFW
                     ProcessStartInfo processStartInfo = new ProcessStartInfo() { FileName = str_TC_Zip_FileName, WorkingDirectory = App.str__temp_path, WindowStyle = ProcessWindowStyle.Hidden, CreateNoWindow = true, Arguments = "/S" };
                     Process pro = Process.Start(processStartInfo);
                     pro.WaitForExit();
+                    pro.Dispose();
 
                     e.Result = "0x000001";
                 }
@@ -218,7 +219,8 @@ namespace UPDATEFW
         private void GetCurrentUILanguage()
         {
             string str_language = System.Globalization.CultureInfo.CurrentUICulture.Name;
-            string[] words = str_language.Split('-');
+            // A neutral culture ("zh") has no second part; the added '-' makes it empty.
+            string[] words = (str_language + "-").Split('-');
 
             if (words[0] != "zh")
             {

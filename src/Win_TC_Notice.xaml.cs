@@ -63,7 +63,8 @@ namespace UPDATEFW
         private void GetCurrentUILanguage()
         {
             string str_language = System.Globalization.CultureInfo.CurrentUICulture.Name;
-            string[] words = str_language.Split('-');
+            // A neutral culture ("zh") has no second part; the added '-' makes it empty.
+            string[] words = (str_language + "-").Split('-');
 
             if (words[0] != "zh")
             {

@@ -47,9 +47,9 @@ namespace UPDATEFW.CS
         {
             try
             {
-                // The match is case-sensitive against the bus type text. On failure the disk is
+                // The bus type text is matched without regard to case. On failure the disk is
                 // assumed to be behind RAID.
-                return RunPowerShellScript("get-physicaldisk | select bustype").Replace(" ", "").Contains("raid");
+                return RunPowerShellScript("get-physicaldisk | select bustype").Replace(" ", "").ToUpper().Contains("RAID");
             }
             catch
             {

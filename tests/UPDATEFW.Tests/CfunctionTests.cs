@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading.Tasks;
 using Microsoft.Win32;
 using NamedPipeClientLib;
 using UPDATEFW;
@@ -109,6 +110,34 @@ namespace UPDATEFW.Tests
             Cfunction.SetECFromNamedPipeClientLib();
 
             Assert.Equal(new byte[] { 0x81, 0x01 }, NativeNamedPipeClient.WMI2.Get_Data(233, out res));
+        }
+
+        [Fact]
+        public async Task RunningAProgramThatWritesMuchOutput_DoesNotHang()
+        {
+            // The child fills its stderr (ProcessRun) or both pipes (RunCommand); neither call may hang.
+            // A stand-in cmd.exe runs the commands it reads from standard input.
+            string folder = NewTempFolder();
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "cmd.exe"), "#!/bin/sh\nexec /bin/sh\n");
+            Process.Start("chmod", "+x " + Path.Combine(folder, "cmd.exe")).WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", folder + ":" + path);
+            try
+            {
+                string flood = "head -c 200000 /dev/zero | tr '\\0' x";
+                var processRun = Task.Run(() => Cfunction.ProcessRun("/bin/sh", "-c \"" + flood + " >&2; echo Done\""));
+                var runCommand = Task.Run(() => Cfunction.RunCommand(flood + "; " + flood + " >&2"));
+
+                Assert.True(await Task.WhenAny(processRun, Task.Delay(30000)) == processRun, "ProcessRun hangs");
+                Assert.Equal("Done", (await processRun).Trim());
+                Assert.True(await Task.WhenAny(runCommand, Task.Delay(30000)) == runCommand, "RunCommand hangs");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                Cfunction.DeleteSrcFolder(folder);
+            }
         }
 
         [Fact]

@@ -83,6 +83,24 @@ namespace UPDATEFW.Tests
         }
 
         [Fact]
+        public void CorruptArchiveIsNotPassedOverSilently()
+        {
+            string folder = NewTempFolder();
+            try
+            {
+                Assert.True(FileProcess.CreateTempFolder(folder));
+                File.WriteAllText(Path.Combine(folder, "Hotfix.zip"), "not a zip archive");
+
+                // The dialogs' catch turns this into their error code 0x0000a5.
+                Assert.ThrowsAny<Exception>(() => FileProcess.Unzip(Path.Combine(folder, "Hotfix.zip"), folder));
+            }
+            finally
+            {
+                FileProcess.DeleteFolder(folder);
+            }
+        }
+
+        [Fact]
         public async Task FailedDownloadLeavesNoFile()
         {
             string folder = NewTempFolder();

@@ -77,7 +77,8 @@ namespace OneDC_Updater.CS
                     {
                         Directory.Delete(d, true);
                     }
-                    System.IO.Directory.Delete(FolderPath);
+                    if (!File.Exists(Path.Combine(FolderPath, exceptionFileName)))
+                        System.IO.Directory.Delete(FolderPath);
                 }
                 return true;
             }
@@ -116,19 +117,12 @@ namespace OneDC_Updater.CS
 
         public static void Unzip(string zipToUnpack, string unpackDirectory)
         {
-            try
+            using (ZipFile zip = Ionic.Zip.ZipFile.Read(zipToUnpack))
             {
-                using (ZipFile zip = Ionic.Zip.ZipFile.Read(zipToUnpack))
+                foreach (ZipEntry e in zip)
                 {
-                    foreach (ZipEntry e in zip)
-                    {
-                        e.Extract(unpackDirectory, ExtractExistingFileAction.OverwriteSilently);
-                    }
+                    e.Extract(unpackDirectory, ExtractExistingFileAction.OverwriteSilently);
                 }
-
-            }
-            catch
-            {
             }
         }
 

@@ -32,7 +32,7 @@ namespace UPDATEFW
         [DllImport("user32.dll", EntryPoint = "SetWindowLong")]
         public static extern int SetWindowLong(IntPtr hwnd, int index, int newStyle);
 
-        public static void SetWindowExTransparent(IntPtr hwnd)
+        public static void SetWindowExToolWindow(IntPtr hwnd)
         {
             var extendedStyle = GetWindowLong(hwnd, GWL_EXSTYLE);
             SetWindowLong(hwnd, GWL_EXSTYLE, extendedStyle | Cfunction.WS_EX_TOOLWINDOW);
@@ -370,7 +370,7 @@ namespace UPDATEFW
                         else
                         {
                             // 循环递归删除子文件夹
-                            DeleteSrcFolder1(f);
+                            DeleteSrcSubFolder(f);
                         }
                     }
                     Directory.Delete(file); // 删除已空文件夹
@@ -378,7 +378,7 @@ namespace UPDATEFW
             }
             catch { }
         }
-        public static void DeleteSrcFolder1(string file)
+        public static void DeleteSrcSubFolder(string file)
         {
             DirectoryInfo fileInfo = new DirectoryInfo(file);
             fileInfo.Attributes = FileAttributes.Normal & FileAttributes.Directory;
@@ -396,7 +396,7 @@ namespace UPDATEFW
                     else
                     {
                         // 循环递归删除子文件夹
-                        DeleteSrcFolder1(f);
+                        DeleteSrcSubFolder(f);
                     }
                 }
                 Directory.Delete(file); // 删除已空文件夹

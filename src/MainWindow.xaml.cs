@@ -19,7 +19,7 @@ namespace UPDATEFW
     /// </summary>
     public partial class MainWindow : Window
     {
-        bool bool_updateing = false;
+        bool bool_updating = false;
         bool bool_updateFinish = false;
 
         System.Windows.Forms.Timer t_tick = new System.Windows.Forms.Timer();
@@ -39,7 +39,7 @@ namespace UPDATEFW
 
             IntPtr handle = wndHelper.Handle;
             
-            Cfunction.SetWindowExTransparent(handle);
+            Cfunction.SetWindowExToolWindow(handle);
 
 
             HwndSource source = PresentationSource.FromVisual(this) as HwndSource;
@@ -75,7 +75,7 @@ namespace UPDATEFW
 
         private void MainWindow_Closing(object sender, CancelEventArgs e)
         {
-            if (bool_updateing) 
+            if (bool_updating) 
             {
                 e.Cancel = true;
                 return;
@@ -113,7 +113,7 @@ namespace UPDATEFW
                 t_tick.Enabled = true;
                 t_tick.Start();
 
-                bool_updateing = true;
+                bool_updating = true;
 
                 var bw = new BackgroundWorker();
                 bw.DoWork += Bw_DoWork;
@@ -150,7 +150,7 @@ namespace UPDATEFW
             t_tick.Enabled = false;
             t_tick.Dispose();
 
-            bool_updateing = false;
+            bool_updating = false;
 
             if (App.AppName == "15CK" && App.field_Name == "field_9")
             {

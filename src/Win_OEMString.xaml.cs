@@ -21,7 +21,7 @@ namespace UPDATEFW
             base.OnSourceInitialized(e);
             // The extended window style is applied once the native handle exists. The hook returns
             // zero and never sets handled, so every message still reaches default processing.
-            Cfunction.SetWindowExTransparent(new WindowInteropHelper(this).Handle);
+            Cfunction.SetWindowExToolWindow(new WindowInteropHelper(this).Handle);
             HwndSource source = PresentationSource.FromVisual(this) as HwndSource;
             source.AddHook(WndProc);
         }
@@ -31,8 +31,8 @@ namespace UPDATEFW
             return IntPtr.Zero;
         }
 
-        public string str_Tpye11 = "";
-        public string str_Tpye11_command = "";
+        public string str_Type11 = "";
+        public string str_Type11_command = "";
         private string str_update_finish = "";
         public Win_OEMString()
         {
@@ -55,13 +55,13 @@ namespace UPDATEFW
             btn_OK.Visibility = btn_later.Visibility = Visibility.Hidden;
             // The command runs through cmd /C on the UI thread, so the window stays frozen until
             // it returns. The buttons are hidden first so they cannot be pressed again.
-            string str_update = Cfunction.ProcessRun("cmd.exe", "/C " + str_Tpye11_command);
+            string str_update = Cfunction.ProcessRun("cmd.exe", "/C " + str_Type11_command);
 
             Thread.Sleep(100);
-            // Success needs both "Done" and the expected str_Tpye11 text in the captured output.
+            // Success needs both "Done" and the expected str_Type11 text in the captured output.
             // Any other output, including a failed command, leaves bool_updateFinish false and
             // shows "Update Fail.".
-            if (str_update.Contains("Done") && str_update.Contains(str_Tpye11))
+            if (str_update.Contains("Done") && str_update.Contains(str_Type11))
             {
                 bool_updateFinish = true;
                 // Unlike the startup paths, SetHotfixVerAndCloseAP is false here, so the window

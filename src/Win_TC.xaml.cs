@@ -22,7 +22,7 @@ namespace UPDATEFW
         // 判斷語言使用變數
         string str_updating = "";                    // Updating語言使用變數
         string str_update_finish = "";                  // Update finish語言使用變數
-        private bool bool_updateing = false;             // ProBar運作中 bool
+        private bool bool_updating = false;             // ProBar運作中 bool
         public bool bool_updateFinish = false;
 
         //下載連結
@@ -38,7 +38,7 @@ namespace UPDATEFW
         protected override void OnSourceInitialized(EventArgs e)
         {
             base.OnSourceInitialized(e);
-            Cfunction.SetWindowExTransparent(new WindowInteropHelper(this).Handle);
+            Cfunction.SetWindowExToolWindow(new WindowInteropHelper(this).Handle);
             (PresentationSource.FromVisual(this) as HwndSource).AddHook(WndProc);
         }
 
@@ -52,7 +52,7 @@ namespace UPDATEFW
         public Win_TC()
         {
             InitializeComponent();
-            Closing += MainWindow_Closing;
+            Closing += Win_TC_Closing;
             GetCurrentUILanguage();
             SizeChange();
             this.Focus();
@@ -62,9 +62,9 @@ namespace UPDATEFW
             Cfunction.DeleteSrcFolder(App.str__temp_path);
         }
 
-        private void MainWindow_Closing(object sender, CancelEventArgs e)
+        private void Win_TC_Closing(object sender, CancelEventArgs e)
         {
-            if (bool_updateing)
+            if (bool_updating)
             {
                 e.Cancel = true;
                 return;
@@ -87,7 +87,7 @@ namespace UPDATEFW
             tick.Enabled = true;
             tick.Start();
 
-            bool_updateing = true;
+            bool_updating = true;
             BackgroundWorker bw = new BackgroundWorker();
             bw.DoWork += bw_DoWork;
             bw.RunWorkerCompleted += bw_RunWorkerCompleted;
@@ -105,7 +105,7 @@ namespace UPDATEFW
             tick.Enabled = false;
             tick.Dispose();
 
-            bool_updateing = false;
+            bool_updating = false;
 
             //Tip文字寫入
             bool_updateFinish = Convert.ToString(e.Result) == "0x000001";
@@ -202,15 +202,15 @@ namespace UPDATEFW
         // 根據螢幕解析度改變視窗大小位置
         private void SizeChange()
         {
-            double dSrceenWidth = Screen.PrimaryScreen.Bounds.Width;
-            double dSrceenHeight = Screen.PrimaryScreen.Bounds.Height;
+            double dScreenWidth = Screen.PrimaryScreen.Bounds.Width;
+            double dScreenHeight = Screen.PrimaryScreen.Bounds.Height;
             double dRealWidth = SystemParameters.PrimaryScreenWidth;
             double dRealHeight = SystemParameters.PrimaryScreenHeight;
-            double dZoomWidth = dSrceenWidth / dRealWidth;
-            double dZoomHeight = dSrceenHeight / dRealHeight;
+            double dZoomWidth = dScreenWidth / dRealWidth;
+            double dZoomHeight = dScreenHeight / dRealHeight;
 
-            this.Width = this.Width * (dSrceenWidth / 1920) / dZoomWidth;
-            this.Height = this.Height * (dSrceenHeight / 1080) / dZoomHeight;
+            this.Width = this.Width * (dScreenWidth / 1920) / dZoomWidth;
+            this.Height = this.Height * (dScreenHeight / 1080) / dZoomHeight;
             this.Top = (dRealHeight / 2) - (this.Height / 2);
             this.Left = (dRealWidth / 2) - (this.Width / 2);
         }

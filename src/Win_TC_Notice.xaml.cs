@@ -20,7 +20,7 @@ namespace UPDATEFW
         protected override void OnSourceInitialized(EventArgs e)
         {
             base.OnSourceInitialized(e);
-            Cfunction.SetWindowExTransparent(new WindowInteropHelper(this).Handle);
+            Cfunction.SetWindowExToolWindow(new WindowInteropHelper(this).Handle);
             (PresentationSource.FromVisual(this) as HwndSource).AddHook(WndProc);
         }
 
@@ -45,15 +45,15 @@ namespace UPDATEFW
         // 根據螢幕解析度改變視窗大小位置
         private void SizeChange()
         {
-            double dSrceenWidth = Screen.PrimaryScreen.Bounds.Width;
-            double dSrceenHeight = Screen.PrimaryScreen.Bounds.Height;
+            double dScreenWidth = Screen.PrimaryScreen.Bounds.Width;
+            double dScreenHeight = Screen.PrimaryScreen.Bounds.Height;
             double dRealWidth = SystemParameters.PrimaryScreenWidth;
             double dRealHeight = SystemParameters.PrimaryScreenHeight;
-            double dZoomWidth = dSrceenWidth / dRealWidth;
-            double dZoomHeight = dSrceenHeight / dRealHeight;
+            double dZoomWidth = dScreenWidth / dRealWidth;
+            double dZoomHeight = dScreenHeight / dRealHeight;
 
-            this.Width = this.Width * (dSrceenWidth / 1920) / dZoomWidth;
-            this.Height = this.Height * (dSrceenHeight / 1080) / dZoomHeight;
+            this.Width = this.Width * (dScreenWidth / 1920) / dZoomWidth;
+            this.Height = this.Height * (dScreenHeight / 1080) / dZoomHeight;
             this.Top = (dRealHeight / 2) - (this.Height / 2);
             this.Left = (dRealWidth / 2) - (this.Width / 2);
         }

@@ -9,7 +9,7 @@ namespace UPDATEFW.CS
         /// </summary>
         public static string RunPowerShellScript(string Script)
         {
-            string RetuenValueTemp = "";
+            string ReturnValueTemp = "";
             using (PowerShell Shell = PowerShell.Create())
             {
                 // Out-String folds the pipeline output into one string, so the last line read
@@ -18,12 +18,12 @@ namespace UPDATEFW.CS
 
                 foreach (string line in Shell.Invoke<string>())
                 {
-                    RetuenValueTemp = line;
+                    ReturnValueTemp = line;
                 }
 
                 // Returns an empty string when the script writes nothing; removing CRLF lets
                 // callers match text across lines.
-                return RetuenValueTemp.Replace("\r\n", "");
+                return ReturnValueTemp.Replace("\r\n", "");
             }
         }
 

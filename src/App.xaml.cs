@@ -30,8 +30,6 @@ namespace UPDATEFW
                 var thisAssembly = Assembly.GetEntryAssembly();
 
                 var assemblyName = String.Format("{0}.ExternalLibraries.{1}.dll", thisAssembly.EntryPoint.DeclaringType.Namespace, new AssemblyName(args.Name).Name);
-                var currentAssembly = Assembly.GetExecutingAssembly();
-                currentAssembly.GetManifestResourceNames();
                 try
                 {
                     using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(assemblyName))

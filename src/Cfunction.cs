@@ -87,8 +87,6 @@ namespace UPDATEFW
                     CreateNoWindow = true
                 }
             };
-            int r = -1;
-
             process.Start();
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
@@ -96,7 +94,7 @@ namespace UPDATEFW
             process.StandardInput.WriteLine("exit");
             process.WaitForExit();
             process.Close();
-            return r;
+            return -1;
         }
 
 
@@ -287,7 +285,7 @@ namespace UPDATEFW
             var args = Environment.GetCommandLineArgs();
             if (args.Length >= 2)
             {
-                Registry.SetValue(str_reg_NBFoundation, "Hotfix_NewVer", args[1].ToString(), RegistryValueKind.String);
+                Registry.SetValue(str_reg_NBFoundation, "Hotfix_NewVer", args[1], RegistryValueKind.String);
             }
             if (CloseAP)
                 Environment.Exit(0);
@@ -521,7 +519,6 @@ namespace UPDATEFW
             {
                 if (regkey != null)
                 {
-                    regkey.Dispose();
                     return true;
                 }
             }
@@ -630,7 +627,7 @@ namespace UPDATEFW
                 File.Delete(Path.Combine(str_StartupPath, str_FileName));
                 System.Threading.Thread.Sleep(1000);
                 var args = Environment.GetCommandLineArgs();
-                Process.Start(Path.Combine(str_StartupPath, "DOWNLOADTPM.exe"), args.Length >= 2 ? args[1].ToString() : "");
+                Process.Start(Path.Combine(str_StartupPath, "DOWNLOADTPM.exe"), args.Length >= 2 ? args[1] : "");
             }
         }
 

@@ -35,11 +35,7 @@ namespace UPDATEFW
         protected override void OnSourceInitialized(EventArgs e)
         {
             base.OnSourceInitialized(e);
-            var wndHelper = new System.Windows.Interop.WindowInteropHelper(this);
-
-            IntPtr handle = wndHelper.Handle;
-            
-            Cfunction.SetWindowExToolWindow(handle);
+            Cfunction.SetWindowExToolWindow(new WindowInteropHelper(this).Handle);
 
 
             HwndSource source = PresentationSource.FromVisual(this) as HwndSource;
@@ -158,12 +154,12 @@ namespace UPDATEFW
             }
             else
             {
-                CWebClient.WriteHotfixVersion = Convert.ToString(e.Result) == "0x000001" ? true : false;
+                CWebClient.WriteHotfixVersion = Convert.ToString(e.Result) == "0x000001";
             }
             
             CWebClient.WebClient_Send(App.AppName, e.Result.ToString());
 
-            bool_updateFinish = Convert.ToString(e.Result) == "0x000001" ? true : false;
+            bool_updateFinish = Convert.ToString(e.Result) == "0x000001";
 
             this.Dispatcher.Invoke(() =>
             {
@@ -230,7 +226,7 @@ namespace UPDATEFW
                 }
 
             }
-            catch (Exception ee)
+            catch
             {
                 e.Result = "0x0000a5";
                 return;

@@ -71,7 +71,7 @@ namespace UPDATEFW
                 CWebClient.WebClient_Send(App.AppName, "0x000001");
             }
 
-            tb_tip.Text = bool_updateFinish == true ? str_update_finish : "Update Fail." ;
+            tb_tip.Text = bool_updateFinish ? str_update_finish : "Update Fail." ;
             btn_finish.Visibility = Visibility.Visible;
         }
         void SizeChange()
@@ -183,7 +183,6 @@ namespace UPDATEFW
             }
             catch
             {
-                ;
             }
         }
 

@@ -50,9 +50,9 @@ namespace UPDATEFW.CS
                 // reason in the last Win32 error.
                 if (GetFirmwareEnvironmentVariableExW(Name, EFI_VARIABLE.ToUpper(), ptr, Marshal.SizeOf(typeof(VARIABLE_INTERFACE)), IntPtr.Zero) != 0)
                 {
-                    var AA = ((VARIABLE_INTERFACE)Marshal.PtrToStructure<VARIABLE_INTERFACE>(ptr));
+                    var variable = Marshal.PtrToStructure<VARIABLE_INTERFACE>(ptr);
                     // Only a value of exactly 1 counts as enabled; any other byte gives 0.
-                    result = (AA.VariableEn == 1) ? 1 : 0;
+                    result = (variable.VariableEn == 1) ? 1 : 0;
                 }
                 else
                 {

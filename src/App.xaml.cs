@@ -1,11 +1,7 @@
 using System;
-using System.Data;
-using System.Linq;
-using System.Management;
 using System.Windows;
 using System.Threading;
 using System.Reflection;
-using Ionic.Zip;
 using System.IO;
 using System.Net;
 using System.Diagnostics;

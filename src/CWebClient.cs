@@ -1,19 +1,3 @@
-using System;
-using System.IO;
-using System.Management;
-using System.Security.Cryptography;
-using System.Text;
-using System.Windows;
-using System.Windows.Interop;
-using Microsoft.Win32;
-using UPDATEFW;
-using OneDC_Updater.CS;
-using File = System.IO.File;
-using Path = System.IO.Path;
-using Application = System.Windows.Forms.Application;
-using NamedPipeClientLib;
-using MSIWMIACPI2;
-
 namespace UPDATEFW
 {
     public class CWebClient

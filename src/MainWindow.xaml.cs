@@ -1,13 +1,10 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Diagnostics;
 using System.Net;
-using Ionic.Zip;
-using System.Threading;
 using OneDC_Updater.CS;
 
 

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Threading;
 using System.Windows.Interop;
 using System.Windows.Input;
-using System.IO.Pipes;
 using System.Globalization;
 
 namespace UPDATEFW

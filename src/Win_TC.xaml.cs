@@ -1,7 +1,5 @@
 using System;
 using System.Windows;
-using System.IO;
-using Microsoft.Win32;
 using System.Windows.Input;
 using System.ComponentModel;
 using System.Windows.Interop;

@@ -1,12 +1,8 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Windows;
 
-using System.Net.NetworkInformation;
-using System.Windows.Controls;
 using Ionic.Zip;
-using Microsoft.Win32;
 
 namespace OneDC_Updater.CS
 {

@@ -340,17 +340,17 @@ namespace UPDATEFW
         }
 
 
-        public static void DeleteSrcFolder(string file)
+        public static void DeleteSrcFolder(string folder)
         {
             try
             {
-                DirectoryInfo fileInfo = new DirectoryInfo(file);
-                fileInfo.Attributes = FileAttributes.Normal & FileAttributes.Directory;
-                File.SetAttributes(file, FileAttributes.Normal);
+                DirectoryInfo folderInfo = new DirectoryInfo(folder);
+                folderInfo.Attributes = FileAttributes.Normal & FileAttributes.Directory;
+                File.SetAttributes(folder, FileAttributes.Normal);
                 // 判断文件夹是否还存在
-                if (Directory.Exists(file))
+                if (Directory.Exists(folder))
                 {
-                    foreach (string f in Directory.GetFileSystemEntries(file)) //绕过文件夹中的文件读取
+                    foreach (string f in Directory.GetFileSystemEntries(folder)) //绕过文件夹中的文件读取
                     {
                         if (File.Exists(f))
                         {
@@ -363,20 +363,20 @@ namespace UPDATEFW
                             DeleteSrcSubFolder(f);
                         }
                     }
-                    Directory.Delete(file); // 删除已空文件夹
+                    Directory.Delete(folder); // 删除已空文件夹
                 }
             }
             catch { }
         }
-        public static void DeleteSrcSubFolder(string file)
+        public static void DeleteSrcSubFolder(string folder)
         {
-            DirectoryInfo fileInfo = new DirectoryInfo(file);
-            fileInfo.Attributes = FileAttributes.Normal & FileAttributes.Directory;
-            File.SetAttributes(file, FileAttributes.Normal);
+            DirectoryInfo folderInfo = new DirectoryInfo(folder);
+            folderInfo.Attributes = FileAttributes.Normal & FileAttributes.Directory;
+            File.SetAttributes(folder, FileAttributes.Normal);
             // 判断文件夹是否还存在
-            if (Directory.Exists(file))
+            if (Directory.Exists(folder))
             {
-                foreach (string f in Directory.GetFileSystemEntries(file)) //绕过文件夹中的文件读取
+                foreach (string f in Directory.GetFileSystemEntries(folder)) //绕过文件夹中的文件读取
                 {
                     if (File.Exists(f))
                     {
@@ -389,7 +389,7 @@ namespace UPDATEFW
                         DeleteSrcSubFolder(f);
                     }
                 }
-                Directory.Delete(file); // 删除已空文件夹
+                Directory.Delete(folder); // 删除已空文件夹
             }
         }
 
